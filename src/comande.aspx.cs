@@ -44,7 +44,7 @@ namespace KitchenMonitor
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!Context.User.Identity.IsAuthenticated) Response.Redirect("Index.aspx");
+            if (!Context.User.Identity.IsAuthenticated) Response.Redirect("index.aspx");
 
             using (var db = new DataClassesRistoPizzaDataContext())
             {
@@ -410,7 +410,7 @@ namespace KitchenMonitor
                         db.PIZ_KM_Testates.Where(
                             ci => ci.idMonitor != IDMonitor && ci.idComanda == idcomanda);
 
-                    if (!TestataChiusa.Any()) return string.Empty;
+                    if (!TestataChiusa.Any()) continue;
 
                     var tip = new StringBuilder();
                     var img = new StringBuilder();
