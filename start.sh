@@ -46,7 +46,7 @@ mcs -nologo -out:"$RUN/SqlServerStandIn.exe" -r:Mono.Data.Sqlite -r:System.Data 
 rm -f "$RUN/kitchen.db"
 mono "$RUN/SqlServerStandIn.exe" "$DB_PORT" "$RUN/kitchen.db" src/App_Data/schema.sql "${scripts[@]}" >"$RUN/standin.log" 2>&1 &
 echo $! >"$RUN/standin.pid"
-wait_for "exec 3<>/dev/tcp/127.0.0.1/$DB_PORT"
+wait_for "(exec 3<>/dev/tcp/127.0.0.1/$DB_PORT)"
 
 fastcgi-mono-server4 /socket=tcp:127.0.0.1:"$FASTCGI_PORT" /applications=/:"$ROOT/src/" >"$RUN/fastcgi.log" 2>&1 &
 echo $! >"$RUN/fastcgi.pid"
