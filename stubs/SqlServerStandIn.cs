@@ -116,6 +116,7 @@ namespace SqlServerStandIn
         {
             sql = Regex.Replace(sql, @"(?m)^\s*--.*$", "");
             sql = Regex.Replace(sql, @"(\[dbo\]|\bdbo)\.", "", I);
+            sql = Regex.Replace(sql, @"(\bN)?('(?:[^']|'')*')", "$2", I);
             sql = Regex.Replace(sql, @"\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()", I);
             sql = Regex.Replace(sql, @"\bint\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)", "INTEGER", I);
             sql = Regex.Replace(sql, @"\(\s*max\s*\)", "", I);
