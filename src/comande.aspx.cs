@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using System.Web.Services;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -487,7 +488,14 @@ namespace KitchenMonitor
         [WebMethod]
         public static string SetRead(string name)
         {
-            var result = Interop.SetComplete(Convert.ToInt32(name.Replace("CLICK_", "")));
+            var IDRiga = Convert.ToInt32(name.Replace("CLICK_", ""));
+            var user = HttpContext.Current.User.Identity;
+            using (var db = new DataClassesRistoPizzaDataContext())
+            {
+                if (!user.IsAuthenticated || !db.PIZ_KM_Righes.Any(ci => ci.ID == IDRiga && ci.PIZ_KM_Testate.idMonitor == Convert.ToInt32(user.Name)))
+                    throw new UnauthorizedAccessException();
+            }
+            var result = Interop.SetComplete(IDRiga);
             return Newtonsoft.Json.JsonConvert.SerializeObject(new Pair { First = result, Second = "#" + name.Replace("CLICK_", "CLICK_IMG_") });
         }
 
@@ -495,6 +503,9 @@ namespace KitchenMonitor
         public static string SetReadAll(string name)
         {
             var split = name.Split(new[] { "_" }, StringSplitOptions.None);
+            var user = HttpContext.Current.User.Identity;
+            if (!user.IsAuthenticated || split[1] != user.Name)
+                throw new UnauthorizedAccessException();
             Interop.SetAllComplete(Convert.ToInt32(split[0]), Convert.ToInt32(split[1]));
             return Newtonsoft.Json.JsonConvert.SerializeObject(new Pair { First = true, Second = "#ALL_CLICK_" + split[0] });
         }

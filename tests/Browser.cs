@@ -47,11 +47,11 @@ namespace KitchenMonitor.Tests
             return this;
         }
 
-        /// <summary>A page method of comande.aspx, as ScriptManager's PageMethods calls it; returns its string.</summary>
-        public static string PageMethod(string method, string name)
+        /// <summary>A page method of comande.aspx, as ScriptManager's PageMethods calls it (with caller's cookie, if any); returns its string.</summary>
+        public static string PageMethod(string method, string name, Browser caller = null)
         {
             var body = new StringContent(new JObject { ["name"] = name }.ToString(), Encoding.UTF8, "application/json");
-            var response = new HttpClient().PostAsync(Site + "comande.aspx/" + method, body).Result;
+            var response = (caller == null ? new HttpClient() : caller.http).PostAsync(Site + "comande.aspx/" + method, body).Result;
             var answer = response.Content.ReadAsStringAsync().Result;
             if (!response.IsSuccessStatusCode) throw new Exception(method + " answered " + response.StatusCode + "\n" + answer);
             return (string)JObject.Parse(answer)["d"];

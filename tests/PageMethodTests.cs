@@ -9,12 +9,18 @@ namespace KitchenMonitor.Tests
         [Fact]
         public void J12_ClickingALineTogglesItAndAnswersTheIconToChange()
         {
-            var order = Db.Order(Db.Monitor("Click"), Db.NewComanda(), 2, 1, DateTime.Now);
+            var monitor = Db.Monitor("Click");
+            var order = Db.Order(monitor, Db.NewComanda(), 2, 1, DateTime.Now);
             var line = Db.Line(order, "Polpette", 30);
+            var screen = Browser.LoggedIn(monitor);
 
-            Assert.Equal("{\"First\":true,\"Second\":\"#CLICK_IMG_" + line + "\"}", Browser.PageMethod("SetRead", "CLICK_" + line));
+            Assert.Equal("{\"First\":true,\"Second\":\"#CLICK_IMG_" + line + "\"}", Browser.PageMethod("SetRead", "CLICK_" + line, screen));
             Assert.True((bool)Db.Line(line, "RigaCompletata"));
-            Assert.Equal("{\"First\":false,\"Second\":\"#CLICK_IMG_" + line + "\"}", Browser.PageMethod("SetRead", "CLICK_" + line));
+            Assert.Equal("{\"First\":false,\"Second\":\"#CLICK_IMG_" + line + "\"}", Browser.PageMethod("SetRead", "CLICK_" + line, screen));
+            Assert.False((bool)Db.Line(line, "RigaCompletata"));
+
+            // Another monitor's screen may not mark this monitor's line.
+            Assert.ThrowsAny<Exception>(() => Browser.PageMethod("SetRead", "CLICK_" + line, Browser.LoggedIn(Db.Monitor("Click 2"))));
             Assert.False((bool)Db.Line(line, "RigaCompletata"));
         }
 
@@ -25,7 +31,10 @@ namespace KitchenMonitor.Tests
             var first = Db.Line(Db.Order(monitor, Db.NewComanda(), 2, 1, DateTime.Now), "Arrosto", 31);
             var second = Db.Line(Db.Order(monitor, Db.NewComanda(), 2, 2, DateTime.Now), "Arrosto", 31);
 
-            Assert.Equal("{\"First\":true,\"Second\":\"#ALL_CLICK_" + first + "\"}", Browser.PageMethod("SetReadAll", first + "_" + monitor));
+            Assert.ThrowsAny<Exception>(() => Browser.PageMethod("SetReadAll", first + "_" + monitor, Browser.LoggedIn(Db.Monitor("Tutto 2"))));
+            Assert.False((bool)Db.Line(first, "RigaCompletata"));
+
+            Assert.Equal("{\"First\":true,\"Second\":\"#ALL_CLICK_" + first + "\"}", Browser.PageMethod("SetReadAll", first + "_" + monitor, Browser.LoggedIn(monitor)));
             Assert.True((bool)Db.Line(first, "RigaCompletata"));
             Assert.True((bool)Db.Line(second, "RigaCompletata"));
         }
