@@ -340,6 +340,8 @@ namespace KitchenMonitor
             {
                 PIZ_KM_Testate comanda = db.PIZ_KM_Testates.SingleOrDefault(ci => ci.idMonitor == Convert.ToInt32(Context.User.Identity.Name)
                 && ci.ID == IDTestata);
+                if (comanda == null)
+                    return;
 
                 // Moving the acknowledgement time forward lets lines inserted up to now pass the
                 // cutoff used by GetList.

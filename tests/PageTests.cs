@@ -142,6 +142,12 @@ namespace KitchenMonitor.Tests
 
             Assert.Contains("Patate", page.Element("DetailBoxControl1_GridView0"));
             Assert.True((DateTime)Db.Order(order, "DataOraAggiornamento") > DateTime.Now.AddMinutes(-1));
+
+            // The order is parked from a second screen of the monitor; acknowledging on this stale
+            // screen finds no order in the box and just shows it freed.
+            Browser.LoggedIn(monitor).Click("DetailBoxControl1$btnConfermaParcheggiata");
+            page.Click("DetailBoxControl1$btnConfermaLetturaModifiche", "DetailBoxControl1$btnConfermaLetturaModifiche", "Letto");
+            Assert.Contains("name=\"DetailBoxControl1$HFIDComanda\" value=\"-1\"", page.Html);
         }
 
         [Fact]
