@@ -371,7 +371,10 @@ namespace KitchenMonitor
 
             using (DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext())
             {
-                var idcomanda = db.PIZ_KM_Testates.Single(ci => ci.ID == IDTestata).idComanda;
+                var testata = db.PIZ_KM_Testates.SingleOrDefault(ci => ci.ID == IDTestata);
+                if (testata == null)
+                    return string.Empty;
+                var idcomanda = testata.idComanda;
                 // Headers for the same order number on monitors other than the current user's. The
                 // user name is used as the monitor id.
                 var comande = db.PIZ_KM_Testates.Where(ci => ci.idMonitor != Convert.ToInt32(Context.User.Identity.Name) && ci.idComanda == idcomanda);

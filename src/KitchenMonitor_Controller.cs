@@ -507,26 +507,28 @@ public static class Interop
 	/// </summary>
 	public static bool SetComplete(int val)
 	{
-		DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext();
-		var test = db.PIZ_KM_Righes.Single(ci => ci.ID == val);
+		using (DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext())
+		{
+			var test = db.PIZ_KM_Righes.Single(ci => ci.ID == val);
 	
-		if (test.RigaCompletata == true)
-		{
-			test.RigaCompletata = false;
-			test.DataOraCompletamento = null;
-			db.SubmitChanges();
-			// The mirror runs in a separate context after this line is saved, so the two updates
-			// are not atomic: if it fails, this line stays toggled while its twins do not.
-			SetCompleteSame(test.idTestata, test.IndiceRiga, false);
+			if (test.RigaCompletata == true)
+			{
+				test.RigaCompletata = false;
+				test.DataOraCompletamento = null;
+				db.SubmitChanges();
+				// The mirror runs in a separate context after this line is saved, so the two updates
+				// are not atomic: if it fails, this line stays toggled while its twins do not.
+				SetCompleteSame(test.idTestata, test.IndiceRiga, false);
+			}
+			else
+			{
+				test.RigaCompletata = true;
+				test.DataOraCompletamento = DateTime.Now;
+				db.SubmitChanges();
+				SetCompleteSame(test.idTestata, test.IndiceRiga, true);
+			}
+			return test.RigaCompletata;
 		}
-		else
-		{
-			test.RigaCompletata = true;
-			test.DataOraCompletamento = DateTime.Now;
-			db.SubmitChanges();
-			SetCompleteSame(test.idTestata, test.IndiceRiga, true);
-		}
-		return test.RigaCompletata;
 	}
 	
 	/// <summary>
@@ -535,22 +537,24 @@ public static class Interop
 	/// </summary>
 	public static void SetCompleteSame(int idTestata, int indiceRiga, bool Value)
 	{
-		DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext();
-		// The query is deferred and runs when the loop starts; lines already saved by the caller
-		// match again and simply get the same value written.
-		var ritorno = db.PIZ_KM_Righes.Where(ci => ci.isModificabile && ci.idTestata == idTestata && ci.IndiceRiga == indiceRiga);
+		using (DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext())
+		{
+			// The query is deferred and runs when the loop starts; lines already saved by the caller
+			// match again and simply get the same value written.
+			var ritorno = db.PIZ_KM_Righes.Where(ci => ci.isModificabile && ci.idTestata == idTestata && ci.IndiceRiga == indiceRiga);
 	
-        foreach (PIZ_KM_Righe riga in ritorno)
-        {
-			riga.RigaCompletata = Value;
-			if (Value)
-				riga.DataOraCompletamento = DateTime.Now;
-			else
-				riga.DataOraCompletamento = null;
-			// Saving inside the loop commits one line at a time, so a failure partway leaves
-			// earlier lines updated and later ones not.
-			db.SubmitChanges();
-        }
+	        foreach (PIZ_KM_Righe riga in ritorno)
+	        {
+				riga.RigaCompletata = Value;
+				if (Value)
+					riga.DataOraCompletamento = DateTime.Now;
+				else
+					riga.DataOraCompletamento = null;
+				// Saving inside the loop commits one line at a time, so a failure partway leaves
+				// earlier lines updated and later ones not.
+				db.SubmitChanges();
+	        }
+		}
 	}
 	
 	/// <summary>

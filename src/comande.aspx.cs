@@ -238,6 +238,7 @@ namespace KitchenMonitor
             }
             catch
             {
+                ((DetailBoxControl)FindControl("DetailBoxControl" + Posizione)).IDTestata = -1;
             }
         }
 
@@ -518,7 +519,7 @@ namespace KitchenMonitor
                 var IDTestata = Convert.ToInt32(name);
                 var testata = db.PIZ_KM_Testates.SingleOrDefault(ci => ci.ID == IDTestata);
 
-                if (!testata.DataOraAggiornamento.HasValue) return string.Empty;
+                if (testata == null || !testata.DataOraAggiornamento.HasValue) return string.Empty;
 
                 var RigheOrdinate = db.PIZ_KM_Righes.Where(
                         ci =>
