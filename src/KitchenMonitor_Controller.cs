@@ -505,29 +505,29 @@ public static class Interop
 	/// Toggles the completion flag of one dish line and returns the new state. Single throws if no
 	/// line has this ID, so an unknown ID surfaces as an exception rather than false.
 	/// </summary>
-	public static bool SetComplete(int val)
+	public static bool SetComplete(int idRiga)
 	{
 		using (DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext())
 		{
-			var test = db.PIZ_KM_Righes.Single(ci => ci.ID == val);
+			var riga = db.PIZ_KM_Righes.Single(ci => ci.ID == idRiga);
 	
-			if (test.RigaCompletata == true)
+			if (riga.RigaCompletata == true)
 			{
-				test.RigaCompletata = false;
-				test.DataOraCompletamento = null;
+				riga.RigaCompletata = false;
+				riga.DataOraCompletamento = null;
 				db.SubmitChanges();
 				// The mirror runs in a separate context after this line is saved, so the two updates
 				// are not atomic: if it fails, this line stays toggled while its twins do not.
-				SetCompleteSame(test.idTestata, test.IndiceRiga, false);
+				SetCompleteSame(riga.idTestata, riga.IndiceRiga, false);
 			}
 			else
 			{
-				test.RigaCompletata = true;
-				test.DataOraCompletamento = DateTime.Now;
+				riga.RigaCompletata = true;
+				riga.DataOraCompletamento = DateTime.Now;
 				db.SubmitChanges();
-				SetCompleteSame(test.idTestata, test.IndiceRiga, true);
+				SetCompleteSame(riga.idTestata, riga.IndiceRiga, true);
 			}
-			return test.RigaCompletata;
+			return riga.RigaCompletata;
 		}
 	}
 	
@@ -541,9 +541,9 @@ public static class Interop
 		{
 			// The query is deferred and runs when the loop starts; lines already saved by the caller
 			// match again and simply get the same value written.
-			var ritorno = db.PIZ_KM_Righes.Where(ci => ci.isModificabile && ci.idTestata == idTestata && ci.IndiceRiga == indiceRiga);
+			var righe = db.PIZ_KM_Righes.Where(ci => ci.isModificabile && ci.idTestata == idTestata && ci.IndiceRiga == indiceRiga);
 	
-	        foreach (PIZ_KM_Righe riga in ritorno)
+	        foreach (PIZ_KM_Righe riga in righe)
 	        {
 				riga.RigaCompletata = Value;
 				if (Value)
@@ -568,9 +568,9 @@ public static class Interop
 			// SingleOrDefault returns null when no line has this ID, and reading idPietanza from
 			// it then throws a NullReferenceException.
 			var pietanza = db.PIZ_KM_Righes.SingleOrDefault(ci => ci.ID == IDMinRiga).idPietanza;
-			var ritorno = db.PIZ_KM_Righes.Where(ci => ci.PIZ_KM_Testate.idStatoRiga == 2 && ci.idPietanza == pietanza && ci.PIZ_KM_Testate.idMonitor == idMonitor);
+			var righe = db.PIZ_KM_Righes.Where(ci => ci.PIZ_KM_Testate.idStatoRiga == 2 && ci.idPietanza == pietanza && ci.PIZ_KM_Testate.idMonitor == idMonitor);
 			
-	        foreach (var riga in ritorno)
+	        foreach (var riga in righe)
 	        {
 				// Only lines not yet done are touched, so lines already complete keep their
 				// original completion time.
