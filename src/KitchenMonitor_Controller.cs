@@ -47,13 +47,9 @@ public class PIZ_KM_Testate : INotifyPropertyChanging, INotifyPropertyChanged
 	
 	private EntityRef<PIZ_KM_Monitor> _PIZ_KM_Monitor;
 	
-	#pragma warning disable 0067
-    public event PropertyChangingEventHandler PropertyChanging;
-	#pragma warning restore 0067
+	public event PropertyChangingEventHandler PropertyChanging;
 	
-	#pragma warning disable 0067
-    public event PropertyChangedEventHandler PropertyChanged;
-	#pragma warning restore 0067
+	public event PropertyChangedEventHandler PropertyChanged;
 	
 	public PIZ_KM_Testate()
 	{
@@ -383,13 +379,9 @@ public class PIZ_KM_Monitor : INotifyPropertyChanging, INotifyPropertyChanged
 	
 	private EntitySet<PIZ_KM_Testate> _PIZ_KM_Testates;
 	
-	#pragma warning disable 0067
-    public event PropertyChangingEventHandler PropertyChanging;
-	#pragma warning restore 0067
+	public event PropertyChangingEventHandler PropertyChanging;
 	
-	#pragma warning disable 0067
-    public event PropertyChangedEventHandler PropertyChanged;
-	#pragma warning restore 0067
+	public event PropertyChangedEventHandler PropertyChanged;
 	
 	public PIZ_KM_Monitor()
 	{
