@@ -19,11 +19,11 @@ namespace KitchenMonitor
         {
             // The logged-in identity name must be numeric. It is used as the monitor id, and
             // Convert.ToInt32 throws otherwise.
-            int uid = Convert.ToInt32(Context.User.Identity.Name);
+            int idMonitor = Convert.ToInt32(Context.User.Identity.Name);
             // The cutoff comes from this monitor's own header. If there is no such header, or it
             // has no update time, the cutoff is 2000-01-01. Then only editable rows inserted
             // before that date are shown.
-            DateTime lastUpdate = GetLastUpdate(uid, IDTestata);
+            DateTime lastUpdate = GetLastUpdate(idMonitor, IDTestata);
             HFIDComanda.Value = IDTestata.ToString();
 
             // -1 means no order is selected. The footer and content are hidden, and nothing else
@@ -40,7 +40,7 @@ namespace KitchenMonitor
             if (element == null)
             {
                 DisableComanda();
-                return; ;
+                return;
             }
 
             ltSala.Text = element.Sala;
@@ -99,10 +99,10 @@ namespace KitchenMonitor
 
         public event EventHandler StatusUpdated;
 
-        private void SetGridView(GridView gridView, DateTime lastUpdate, long element, long turno)
+        private void SetGridView(GridView gridView, DateTime lastUpdate, long idTestata, long turno)
         {
             
-            gridView.DataSource = GetList(lastUpdate, element, turno);
+            gridView.DataSource = GetList(lastUpdate, idTestata, turno);
             gridView.DataBind();
             // An empty grid is hidden and disabled. It is not shown with an empty template.
             if (gridView.Rows.Count == 0)
@@ -146,17 +146,17 @@ namespace KitchenMonitor
     .Concat(queryDisabilitati.Where(ci => !ci.isModificabile).Select(ci => new { qty = ci.Quantita, item = ci.DescrizioneRiga, ci.ID, ci.Status, ci.ClassEnable }));
         }
 
-        private DateTime GetLastUpdate(int idUtente, int idComanda)
+        private DateTime GetLastUpdate(int idMonitor, int idTestata)
         {
 
             DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext();
-            var piz = db.PIZ_KM_Testates.Where(ci => ci.idMonitor == idUtente && ci.ID == idComanda);
+            var testate = db.PIZ_KM_Testates.Where(ci => ci.idMonitor == idMonitor && ci.ID == idTestata);
 
-            if (piz.Any())
+            if (testate.Any())
             {
                 // A null DataOraAggiornamento falls back to the same fixed date as a missing
                 // header, so both cases give the same cutoff.
-                return piz.First().DataOraAggiornamento == null ? new DateTime(2000, 1, 1) : piz.First().DataOraAggiornamento.Value;
+                return testate.First().DataOraAggiornamento == null ? new DateTime(2000, 1, 1) : testate.First().DataOraAggiornamento.Value;
             }
 
             return new DateTime(2000, 1, 1);
@@ -192,7 +192,7 @@ namespace KitchenMonitor
             return db.PIZ_KM_Righes.Single(ci => ci.ID == idRiga).RigaCompletata;
         }
 
-        private bool? IsCompleteOutsite(int idRiga)
+        private bool? IsCompleteOutside(int idRiga)
         {
             DataClassesRistoPizzaDataContext db = new DataClassesRistoPizzaDataContext();
             PIZ_KM_Righe rigaRiferimento = db.PIZ_KM_Righes.Single(ci => ci.ID == idRiga);
@@ -238,13 +238,13 @@ namespace KitchenMonitor
 
 
 
-                bool completeComplete = true;
+                bool allComplete = true;
                 foreach (var item in q)
                 {
-                    completeComplete = completeComplete && this.IsComplete(item.ID.Value);
+                    allComplete = allComplete && this.IsComplete(item.ID.Value);
                 }
 
-                return completeComplete;
+                return allComplete;
             }
         }
 
@@ -358,8 +358,7 @@ namespace KitchenMonitor
 
             for (int i = 0; i <= 6; i++)
             {
-                string item = "GridView";
-                GridView gridView = (GridView)this.FindControl(item + i);
+                GridView gridView = (GridView)this.FindControl("GridView" + i);
             }
         }
 
@@ -405,12 +404,12 @@ namespace KitchenMonitor
 
                 if (work.Any())
                 {
-                    var worketto = work.Select(ci => new { ci.PIZ_KM_Monitor.Descrizione }).Distinct();
+                    var workMonitors = work.Select(ci => new { ci.PIZ_KM_Monitor.Descrizione }).Distinct();
                     sb.Append("<p>In lavorazione su: ");
 
                     sbIcone.Append("<img src=\"./img/alert.png\" />");
 
-                    foreach (var item in worketto)
+                    foreach (var item in workMonitors)
                     {
                         sb.Append(item.Descrizione);
                         sb.Append(", ");
@@ -422,12 +421,12 @@ namespace KitchenMonitor
 
                 if (delayed.Any())
                 {
-                    var delayedetto = delayed.Select(ci => new { ci.PIZ_KM_Monitor.Descrizione }).Distinct();
+                    var delayedMonitors = delayed.Select(ci => new { ci.PIZ_KM_Monitor.Descrizione }).Distinct();
                     sb.Append("<p>Parcheggiata su: ");
 
                     sbIcone.Append("<img src=\"./img/park.png\" />");
 
-                    foreach (var item in delayedetto)
+                    foreach (var item in delayedMonitors)
                     {
                         sb.Append(item.Descrizione);
                         sb.Append(", ");
@@ -441,10 +440,10 @@ namespace KitchenMonitor
                 // parked states.
                 if (complete.Any())
                 {
-                    var completetto = complete.Select(ci => new { ci.PIZ_KM_Monitor.Descrizione }).Distinct();
+                    var completeMonitors = complete.Select(ci => new { ci.PIZ_KM_Monitor.Descrizione }).Distinct();
                     sb.Append("<p>Completata su: ");
 
-                    foreach (var item in completetto)
+                    foreach (var item in completeMonitors)
                     {
                         sb.Append(item.Descrizione);
                         sb.Append(", ");
