@@ -228,7 +228,7 @@ namespace KitchenMonitor
                 var db = new DataClassesRistoPizzaDataContext();
                 var Up = db.PIZ_KM_Testates.Single(ci => ci.ID == idTestata &&
                                                          ci.idMonitor == Convert.ToInt32(Context.User.Identity.Name));
-                Up.Posizione = (byte)Posizione;
+                Up.Posizione = Posizione;
                 Up.DataOraAggiornamento = DateTime.Now;
                 Up.idStatoRiga = 2;
                 db.SubmitChanges();
@@ -420,11 +420,11 @@ namespace KitchenMonitor
                     tip.Append("<p>In concorrenza con: ");
                     img.Append("<img src=\"./img/azzurra.png\" />");
 
-                    foreach (var TestataChiusaMontori in
+                    foreach (var TestataChiusaMonitor in
                         TestataChiusa.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione })
                             .Distinct())
                     {
-                        tip.Append(TestataChiusaMontori.Descrizione);
+                        tip.Append(TestataChiusaMonitor.Descrizione);
                         tip.Append(", ");
                     }
                     tip.Remove(tip.Length - 2, 2);
@@ -437,12 +437,12 @@ namespace KitchenMonitor
 
                     if (DaLavorare.Any())
                     {
-                        var DaLavorareMontori = DaLavorare.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione }).Distinct();
+                        var DaLavorareMonitori = DaLavorare.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione }).Distinct();
                         tip.Append("<p>In lavorazione su: ");
                         img.Append("<img src=\"./img/alert.png\" />");
-                        foreach (var samp in DaLavorareMontori)
+                        foreach (var monitor in DaLavorareMonitori)
                         {
-                            tip.Append(samp.Descrizione);
+                            tip.Append(monitor.Descrizione);
                             tip.Append(", ");
                         }
                         tip.Remove(tip.Length - 2, 2);
@@ -451,12 +451,12 @@ namespace KitchenMonitor
 
                     if (Parcheggiate.Any())
                     {
-                        var DaLavorareMontori = Parcheggiate.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione }).Distinct();
+                        var ParcheggiateMonitori = Parcheggiate.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione }).Distinct();
                         tip.Append("<p>Parcheggiata su: ");
                         img.Append("<img src=\"./img/park.png\" />");
-                        foreach (var samp in DaLavorareMontori)
+                        foreach (var monitor in ParcheggiateMonitori)
                         {
-                            tip.Append(samp.Descrizione);
+                            tip.Append(monitor.Descrizione);
                             tip.Append(", ");
                         }
                         tip.Remove(tip.Length - 2, 2);
@@ -465,11 +465,11 @@ namespace KitchenMonitor
 
                     if (Completate.Any())
                     {
-                        var DaLavorareMontori = Completate.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione }).Distinct();
+                        var CompletateMonitori = Completate.Select(ci => new { Descrizione = ci.PIZ_KM_Monitor.Descrizione }).Distinct();
                         tip.Append("<p>Completata su: ");
-                        foreach (var samp in DaLavorareMontori)
+                        foreach (var monitor in CompletateMonitori)
                         {
-                            tip.Append(samp.Descrizione);
+                            tip.Append(monitor.Descrizione);
                             tip.Append(", ");
                         }
                         tip.Remove(tip.Length - 2, 2);
