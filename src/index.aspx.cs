@@ -11,14 +11,14 @@ namespace KitchenMonitor
             using (var commDB = new DataClassesRistoPizzaDataContext())
             {
                 //Controllo se sono gia Autenticato
-                int IDComanda = -1;
+                int IDMonitor = -1;
                 if (!string.IsNullOrEmpty(Request.QueryString["ID"]))
-                    int.TryParse(Request.QueryString["ID"], out IDComanda);
+                    int.TryParse(Request.QueryString["ID"], out IDMonitor);
 
-                if (commDB.PIZ_KM_Monitors.Any(ci => ci.ID == IDComanda))
+                if (commDB.PIZ_KM_Monitors.Any(ci => ci.ID == IDMonitor))
                 {
                     //Se sono gia passato dalla pagina ed ho una Sessione
-                    FormsAuthentication.RedirectFromLoginPage(IDComanda.ToString(), true);
+                    FormsAuthentication.RedirectFromLoginPage(IDMonitor.ToString(), true);
                     Response.Redirect("comande.aspx");
                 }
 
